@@ -1,0 +1,53 @@
+using Microsoft.Win32;
+using System.Runtime.CompilerServices;
+
+namespace CourseWare.Contact
+{
+    /// <summary>
+    /// Finds the converter through the registry and maps the outcome to a status: 1 converted, -2
+    /// failed, -5 no converter registered.
+    /// </summary>
+    public class SwfTool
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string GetSwfToolPath()
+        {
+            // Reads the default value of HKCU\Software\PAVCE; a missing key or value yields "".
+            RegistryKey reg = Registry.CurrentUser.OpenSubKey("Software\\PAVCE", true);
+            if (reg == null)
+                return "";
+            object value = reg.GetValue("");
+            if (value == null)
+                return "";
+            return value.ToString();
+        }
+        /// <summary>
+        /// Office文件转为Swf文件
+        /// </summary>
+        /// <param name="doc">Office文件路径（Word:doc，xdoc,Excel:xlsx,xls, Ppt:pptx, pps</param>
+        /// <param name="path">要保存的Swf文件路径</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public int ToSwf(string doc, string path)
+        {
+            // c keeps the leading backslash, so "C:\in\a.docx" gives "\a.docx". A path without a
+            // backslash makes Substring(-1) throw.
+            string c = doc.Substring(doc.LastIndexOf("\\"));
+
+            string swftooldir = GetSwfToolPath();
+            if (string.IsNullOrEmpty(swftooldir))
+            {
+                return -5;//没有安装格式转换工具
+            }
+            swftooldir += "\\FlexPaperPrinter.exe ";
+            // The name is cut at its first '.', so "\a.b.docx" gives "\a".
+            string convertStr = string.Format("{0}\\{1}", path, c.Remove(c.IndexOf('.')) + ".pdf");//转换过来的新文件地址
+
+            bool result = new OfficeToSwf().FileConversion(doc, convertStr, swftooldir);
+            if (result)
+            {
+                return 1;
+            }
+            return -2;
+        }
+    }
+}
