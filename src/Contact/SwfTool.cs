@@ -38,7 +38,7 @@ namespace CourseWare.Contact
             {
                 return -5;//没有安装格式转换工具
             }
-            swftooldir += "\\FlexPaperPrinter.exe ";
+            swftooldir += "\\FlexPaperPrinter.exe";
             // The name is cut at its first '.', so "\a.b.docx" gives "\a".
             string convertStr = string.Format("{0}\\{1}", path, c.Remove(c.IndexOf('.')) + ".pdf");//转换过来的新文件地址
 

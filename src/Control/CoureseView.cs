@@ -512,7 +512,7 @@ namespace CourseWare.Control
 								}
 								//Set current placeholder state and refresh the tree view only if needed:
 								SetNewNodeMap(NodeOver, false);
-								NewNodeMap = NewNodeMap.Insert(NewNodeMap.Length, "9999");
+								NewNodeMap = NewNodeMap.Insert(NewNodeMap.Length, "|0");
 								if (SetMapsEqual())
 								{
 									//No need to refresh

@@ -131,10 +131,10 @@ namespace CourseWare.Control
                 else
                 {
                     CreateVideoPlayer(VIDEO_TYPE.MEDIAVIDEOTYPE);
-                    this.axWindowsMediaPlayer1.URL = fileName;
-                    this.axWindowsMediaPlayer1.Ctlcontrols.play();
-                    this.axWindowsMediaPlayer1.Visible = true;
                 }
+                this.axWindowsMediaPlayer1.URL = fileName;
+                this.axWindowsMediaPlayer1.Ctlcontrols.play();
+                this.axWindowsMediaPlayer1.Visible = true;
             }
             catch (System.Exception error)
             {
