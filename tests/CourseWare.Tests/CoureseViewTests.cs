@@ -120,6 +120,12 @@ namespace CourseWare.Tests
             Assert.Equal(1, Ui.Answer(DialogResult.OK, () => Rename(f2, "  ")));
             Assert.Equal("第二章", Title("F2"));
             Assert.Equal("第二章", f2.Text);
+
+            // A ValidateLabelEdit handler that cancels keeps the edit from being taken.
+            tree.ValidateLabelEdit += (s, e) => e.Cancel = e.Label == "x";
+            Rename(f2, "x");
+            Assert.Equal("第二章", Title("F2"));
+            Assert.Equal("第二章", f2.Text);
         }
 
         [Fact]
