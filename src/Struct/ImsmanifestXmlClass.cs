@@ -100,7 +100,7 @@ namespace CourseWare.Struct
 			XmlNode general = resource.AppendChild(document.CreateElement("metadata"))
 				.AppendChild(document.CreateElement("lom")).AppendChild(document.CreateElement("general"));
 			general.AppendChild(document.CreateElement("title")).InnerText = title;
-			resource.AppendChild(document.CreateElement("file")).InnerText = href.Replace('\\', '/');
+			resource.AppendChild(document.CreateElement("file")).InnerText = href;
 			resources.AppendChild(resource);
 			return Save();
 		}
