@@ -29,9 +29,9 @@ namespace CourseWare.Contact
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int ToSwf(string doc, string path)
         {
-            // c keeps the leading backslash, so "C:\in\a.docx" gives "\a.docx". A path without a
-            // backslash makes Substring(-1) throw.
-            string c = doc.Substring(doc.LastIndexOf("\\"));
+            // c is the name after the last backslash, so "C:\in\a.docx" gives "a.docx"; a path
+            // without a backslash is taken whole.
+            string c = doc.Substring(doc.LastIndexOf("\\") + 1);
 
             string swftooldir = GetSwfToolPath();
             if (string.IsNullOrEmpty(swftooldir))
@@ -39,8 +39,8 @@ namespace CourseWare.Contact
                 return -5;//没有安装格式转换工具
             }
             swftooldir += "\\FlexPaperPrinter.exe";
-            // The name is cut at its first '.', so "\a.b.docx" gives "\a".
-            string convertStr = string.Format("{0}\\{1}", path, c.Remove(c.IndexOf('.')) + ".pdf");//转换过来的新文件地址
+            // The name is cut at its last '.', so "a.b.docx" gives "a.b".
+            string convertStr = string.Format("{0}\\{1}", path, c.Remove(c.LastIndexOf('.')) + ".pdf");//转换过来的新文件地址
 
             bool result = new OfficeToSwf().FileConversion(doc, convertStr, swftooldir);
             if (result)

@@ -120,10 +120,9 @@ namespace CourseWare.Control
             currentFile = fileName;
             try
             {
-                // Case-sensitive: "lesson.wmv" gives ".wmv" then "wmv", but "lesson.WMV" takes the
-                // other branch. A name with no extension makes Remove throw, and the catch below
-                // shows that in a message box.
-                string fileType = Path.GetExtension(fileName).Remove(0, 1);
+                // Lowered, so "lesson.wmv" and "lesson.WMV" both give "wmv". A name with no extension
+                // makes Remove throw, and the catch below shows that in a message box.
+                string fileType = Path.GetExtension(fileName).Remove(0, 1).ToLower();
                 if (fileType == "wmv")
                 {
                     CreateVideoPlayer(VIDEO_TYPE.WMVVIDEOTYPE);

@@ -37,12 +37,17 @@ namespace CourseWare.Tests
         [InlineData("pdf")]
         public void ToSwfWritesThePdfOfTheDocumentIntoTheTargetFolder(string extension)
         {
+            File.Copy(Path.Combine(folder, "lesson." + extension), Path.Combine(folder, "lesson.v2." + extension));
             Assert.Equal(1, new SwfTool().ToSwf(folder + "\\lesson." + extension, output));
 
             string result = Path.Combine(output, "lesson.pdf");
             Assert.StartsWith("%PDF", File.ReadAllText(result));
             // The intermediate PDF beside the source is gone.
             Assert.False(File.Exists(Path.Combine(folder, "lesson.pdf")));
+
+            // A name with two dots keeps everything before the last one.
+            Assert.Equal(1, new SwfTool().ToSwf(folder + "\\lesson.v2." + extension, output));
+            Assert.True(File.Exists(Path.Combine(output, "lesson.v2.pdf")));
         }
 
         [Fact]

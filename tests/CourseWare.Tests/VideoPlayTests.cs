@@ -79,6 +79,10 @@ namespace CourseWare.Tests
             Assert.Equal("Stopped a.wmv", player.Text);
             video.Clear();
             Assert.Equal("", video.currentPlayedFile);
+
+            video.LoadVideo(Media("B.WMV", 2.5));
+            Assert.Equal("B.WMV", video.currentPlayedFile);
+            Assert.Equal(2, video.CurrentPlayFileLength);
         }
 
         [Fact]
