@@ -121,7 +121,8 @@ namespace Microsoft.Office.Interop.Excel
             return new Workbook(fileName);
         }
 
-        public Workbook OpenNoRepairDialog(object fileName, object confirmConversions, object readOnly)
+        // Open with the arguments after ReadOnly left out, as a late-bound call passes them.
+        public Workbook Open(object fileName, object updateLinks, object readOnly)
         {
             return new Workbook((string)fileName);
         }

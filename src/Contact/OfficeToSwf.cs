@@ -132,7 +132,7 @@ namespace CourseWare.Contact
             {
                 if (excelWorkBook != null)
                 {
-                    excelWorkBook.Close(true, oMissing, oMissing);
+                    excelWorkBook.Close(false, oMissing, oMissing);
                     excelWorkBook = null;
                 }
                 if (excelApplication != null)
@@ -206,28 +206,35 @@ namespace CourseWare.Contact
         {
             var _wordApplicationClass = new Microsoft.Office.Interop.Word.ApplicationClass();
             var _wordApplicationtype = _wordApplicationClass.GetType();
-            var _documents = _wordApplicationClass.Documents;
-            var _documentsType = _documents.GetType();
-            var _filePath = wordfile;//使用C#打开文档
-            // Word is driven late-bound through InvokeMember. The path is passed with
-            // ConfirmConversions and ReadOnly both true.
-            var _document = _documentsType.InvokeMember("OpenNoRepairDialog",
-                BindingFlags.InvokeMethod, null,
-                _documents, new object[] { _filePath, true, true });
-            var _documentType = _document.GetType();
-            // With Background false, PrintOut returns only when printing has finished, so the Quit
-            // below does not cut the job short. The output name is the source path plus ".prn", so
-            // "a.docx" gives "a.docx.prn".
-            var _printOut1Params = new object[]
-        {
-            false,
-            false,
-            Microsoft.Office.Interop.Word.WdPrintOutRange.wdPrintAllDocument,
-            wordfile + ".prn"
-        };
-            _documentType.InvokeMember("printOut",
-               BindingFlags.InvokeMethod, null, _document, _printOut1Params);
-            _wordApplicationtype.InvokeMember("Quit", BindingFlags.InvokeMethod, null, _wordApplicationClass, null);
+            // Word is quit in finally, so a failed open or print leaves no hidden Word running.
+            try
+            {
+                var _documents = _wordApplicationClass.Documents;
+                var _documentsType = _documents.GetType();
+                var _filePath = wordfile;//使用C#打开文档
+                // Word is driven late-bound through InvokeMember. The path is passed with
+                // ConfirmConversions and ReadOnly both true.
+                var _document = _documentsType.InvokeMember("OpenNoRepairDialog",
+                    BindingFlags.InvokeMethod, null,
+                    _documents, new object[] { _filePath, true, true });
+                var _documentType = _document.GetType();
+                // With Background false, PrintOut returns only when printing has finished, so the Quit
+                // below does not cut the job short. The output name is the source path plus ".prn", so
+                // "a.docx" gives "a.docx.prn".
+                var _printOut1Params = new object[]
+            {
+                false,
+                false,
+                Microsoft.Office.Interop.Word.WdPrintOutRange.wdPrintAllDocument,
+                wordfile + ".prn"
+            };
+                _documentType.InvokeMember("printOut",
+                   BindingFlags.InvokeMethod, null, _document, _printOut1Params);
+            }
+            finally
+            {
+                _wordApplicationtype.InvokeMember("Quit", BindingFlags.InvokeMethod, null, _wordApplicationClass, null);
+            }
 
         }
 
@@ -237,29 +244,36 @@ namespace CourseWare.Contact
         {
             var _excelApplicationClass = new Microsoft.Office.Interop.Excel.ApplicationClass();
             var _excelApplicationType = _excelApplicationClass.GetType();
-            var _books = _excelApplicationClass.Workbooks;
-            var _booksType = _books.GetType();
-            var _filePath = execlfile;
-            var _book = (Microsoft.Office.Interop.Excel.Workbook)_booksType.InvokeMember("OpenNoRepairDialog",
-                BindingFlags.InvokeMethod, null, _books, new object[] { _filePath, true, true });
+            // Excel is quit in finally, so a failed open or print leaves no hidden Excel running.
+            try
+            {
+                var _books = _excelApplicationClass.Workbooks;
+                var _booksType = _books.GetType();
+                var _filePath = execlfile;
+                var _book = (Microsoft.Office.Interop.Excel.Workbook)_booksType.InvokeMember("Open",
+                    BindingFlags.InvokeMethod, null, _books, new object[] { _filePath, true, true });
 
-            // In the PrintOut call below, the sixth argument is PrintToFile and the last is the
-            // file name. The job therefore goes to the source path plus ".prn" instead of a
-            // printer, so "b.xls" gives "b.xls.prn".
-            var missing = Type.Missing;
+                // In the PrintOut call below, the sixth argument is PrintToFile and the last is the
+                // file name. The job therefore goes to the source path plus ".prn" instead of a
+                // printer, so "b.xls" gives "b.xls.prn".
+                var missing = Type.Missing;
 
-            ((Microsoft.Office.Interop.Excel._Workbook)_book).PrintOut(
-                    missing,
-                    missing,
-                    missing,
-                    missing,
-                    missing,
-                    true,//打印到文件
-                    missing,
-                    execlfile + ".prn");
+                ((Microsoft.Office.Interop.Excel._Workbook)_book).PrintOut(
+                        missing,
+                        missing,
+                        missing,
+                        missing,
+                        missing,
+                        true,//打印到文件
+                        missing,
+                        execlfile + ".prn");
 
-            _excelApplicationType.InvokeMember("Quit",
-               BindingFlags.InvokeMethod, null, _excelApplicationClass, null);
+            }
+            finally
+            {
+                _excelApplicationType.InvokeMember("Quit",
+                   BindingFlags.InvokeMethod, null, _excelApplicationClass, null);
+            }
 
         }
 
@@ -308,10 +322,10 @@ namespace CourseWare.Contact
         {
             bool result = false;
             // For example, "C:\c\Lesson.DOCX" gives format "docx" and intermediate
-            // "C:\c\Lesson.pdf". A path without a '.' makes LastIndexOf return -1, and Remove(-1)
-            // on the next line then throws ArgumentOutOfRangeException.
+            // "C:\c\Lesson.pdf". A path without a '.' is taken whole as its format, which no case
+            // below takes.
             string format = sourcePath.Remove(0, sourcePath.LastIndexOf('.') + 1).ToLower();// 文件格式
-            string swfFilePath = sourcePath.Remove(sourcePath.LastIndexOf('.')) + ".pdf";
+            string swfFilePath = (sourcePath.LastIndexOf('.') < 0 ? sourcePath : sourcePath.Remove(sourcePath.LastIndexOf('.'))) + ".pdf";
             switch (format)
             {
                 case "doc":
@@ -332,12 +346,13 @@ namespace CourseWare.Contact
                 case "pdf":
                     result = ProcessExec(sourcePath, swfFilePath, targetPath, swfToolPath);
                     break;
-                // Unknown extensions do no work and return false.
+                // Unknown extensions do no work, delete nothing and return false.
                 default://不做处理
-                    break;
+                    return result;
             }
-            // The intermediate PDF is deleted whether or not the converter succeeded.
-            if (File.Exists(swfFilePath))
+            // The intermediate PDF is deleted whether or not the converter succeeded. A PDF source
+            // is its own intermediate and stays.
+            if (format != "pdf" && File.Exists(swfFilePath))
                 File.Delete(swfFilePath);
             return result;
         }

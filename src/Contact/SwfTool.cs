@@ -13,13 +13,15 @@ namespace CourseWare.Contact
         private string GetSwfToolPath()
         {
             // Reads the default value of HKCU\Software\PAVCE; a missing key or value yields "".
-            RegistryKey reg = Registry.CurrentUser.OpenSubKey("Software\\PAVCE", true);
-            if (reg == null)
-                return "";
-            object value = reg.GetValue("");
-            if (value == null)
-                return "";
-            return value.ToString();
+            using (RegistryKey reg = Registry.CurrentUser.OpenSubKey("Software\\PAVCE"))
+            {
+                if (reg == null)
+                    return "";
+                object value = reg.GetValue("");
+                if (value == null)
+                    return "";
+                return value.ToString();
+            }
         }
         /// <summary>
         /// Office文件转为Swf文件
@@ -39,8 +41,9 @@ namespace CourseWare.Contact
                 return -5;//没有安装格式转换工具
             }
             swftooldir += "\\FlexPaperPrinter.exe";
-            // The name is cut at its last '.', so "a.b.docx" gives "a.b".
-            string convertStr = string.Format("{0}\\{1}", path, c.Remove(c.LastIndexOf('.')) + ".pdf");//转换过来的新文件地址
+            // The name is cut at its last '.', so "a.b.docx" gives "a.b"; a name without a '.' is
+            // taken whole.
+            string convertStr = string.Format("{0}\\{1}", path, (c.LastIndexOf('.') < 0 ? c : c.Remove(c.LastIndexOf('.'))) + ".pdf");//转换过来的新文件地址
 
             bool result = new OfficeToSwf().FileConversion(doc, convertStr, swftooldir);
             if (result)

@@ -558,7 +558,9 @@ namespace CourseWare.Control
 
 			g.FillPolygon(System.Drawing.Brushes.Black, LeftTriangle);
 			g.FillPolygon(System.Drawing.Brushes.Black, RightTriangle);
-			g.DrawLine(new System.Drawing.Pen(System.Drawing.Color.Black, 2), new System.Drawing.Point(leftPos, NodeOver.Bounds.Top), new System.Drawing.Point(rightPos, NodeOver.Bounds.Top));
+			using (System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Color.Black, 2))
+				g.DrawLine(pen, new System.Drawing.Point(leftPos, NodeOver.Bounds.Top), new System.Drawing.Point(rightPos, NodeOver.Bounds.Top));
+			g.Dispose();
 		}
 
 		//绘制在叶子节点之后的位置符
@@ -589,7 +591,9 @@ namespace CourseWare.Control
 											};
 			g.FillPolygon(System.Drawing.Brushes.Black, LeftTriangle);
 			g.FillPolygon(System.Drawing.Brushes.Black, RightTriangle);
-			g.DrawLine(new System.Drawing.Pen(System.Drawing.Color.Black, 2), new System.Drawing.Point(leftPos, NodeOver.Bounds.Bottom), new System.Drawing.Point(rightPos, NodeOver.Bounds.Bottom));
+			using (System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Color.Black, 2))
+				g.DrawLine(pen, new System.Drawing.Point(leftPos, NodeOver.Bounds.Bottom), new System.Drawing.Point(rightPos, NodeOver.Bounds.Bottom));
+			g.Dispose();
 		}
 
 		//绘制向文件夹拖动的位置符
@@ -617,7 +621,9 @@ namespace CourseWare.Control
 										 };
 			g.FillPolygon(System.Drawing.Brushes.Black, LeftTriangle);
 			g.FillPolygon(System.Drawing.Brushes.Black, RightTriangle);
-			g.DrawLine(new System.Drawing.Pen(System.Drawing.Color.Black, 2), new System.Drawing.Point(leftPos, NodeOver.Bounds.Top), new System.Drawing.Point(rightPos, NodeOver.Bounds.Top));
+			using (System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Color.Black, 2))
+				g.DrawLine(pen, new System.Drawing.Point(leftPos, NodeOver.Bounds.Top), new System.Drawing.Point(rightPos, NodeOver.Bounds.Top));
+			g.Dispose();
 		}
 
 		//绘制拖动文件夹的目标符
@@ -637,6 +643,7 @@ namespace CourseWare.Control
 			//Need to refresh or the previously drawn triangles will be filled:
 			this.Refresh();
 			g.FillPolygon(System.Drawing.Brushes.Black, RightTriangle);
+			g.Dispose();
 		}
 
 		//设置新节点地图
@@ -695,9 +702,9 @@ namespace CourseWare.Control
 			{
 				string timestr;
 				string nodeTag;
-                // The tag joins hour, minute and second without padding, so 9:05:07 gives
-                // "SORG957".
-                timestr = DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString();
+                // The tag is the date and time to the millisecond, so 2026-12-14 9:05:07.250 gives
+                // "SORG20261214090507250" and no two adds share it.
+                timestr = DateTime.Now.ToString("yyyyMMddHHmmssfff");
 				nodeTag = "SORG" + timestr;
 				string nodeTitle = settingName.CourseName;
 				ImsmanifestXmlClass manifest = new ImsmanifestXmlClass(xmlFile);
@@ -730,8 +737,8 @@ namespace CourseWare.Control
 			{
 				string timestr;
 				string nodeTag;
-                // Same unpadded time as for folders, so 9:05:07 gives "SCO957".
-                timestr = DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString();
+                // Same time as for folders, so 2026-12-14 9:05:07.250 gives "SCO20261214090507250".
+                timestr = DateTime.Now.ToString("yyyyMMddHHmmssfff");
 				nodeTag = "SCO" +timestr;
 				string text = addLeafItem.Title;
 				string param = addLeafItem.Param;
@@ -840,6 +847,11 @@ namespace CourseWare.Control
 				}
 				
 			}
+			// An edit that is not taken gets back the suffix cut off in BeforeLabelEdit.
+			if ((e.Label == null || e.CancelEdit) && timeStr != "")
+			{
+				e.Node.Text = e.Node.Text + "(" + timeStr;
+			}
 			timeStr = "";
 		}
 
@@ -926,13 +938,13 @@ namespace CourseWare.Control
 				{
 					treeView1.SelectedNode.Remove();
 					
+					if (loadFileEvent != null)
+					{
+						//激发删除文件的事件
+						this.loadFileEvent();
+					}
+					MessageBox.Show("章节删除成功!","提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
 				}
-                if (loadFileEvent != null)
-                {
-                    //激发删除文件的事件
-                    this.loadFileEvent();
-                }
-				MessageBox.Show("章节删除成功!","提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
 
 			}
 		}

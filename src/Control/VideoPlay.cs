@@ -210,8 +210,8 @@ namespace CourseWare.Control
 
         public void DoStop()
         {
-            // Only WMV playback is stopped here. Other types are left as they are.
-            if (currentType == VIDEO_TYPE.WMVVIDEOTYPE)
+            // WMV and other media play through the same player, so both are stopped here.
+            if (currentType == VIDEO_TYPE.WMVVIDEOTYPE || currentType == VIDEO_TYPE.MEDIAVIDEOTYPE)
             {
                 this.axWindowsMediaPlayer1.Ctlcontrols.stop();
             }

@@ -16,8 +16,8 @@ namespace CourseWare.LeafItem
 		public void OpenFile(string courseFolder, string parentXPath, string[] files)
 		{
 			ImsmanifestXmlClass manifest = new ImsmanifestXmlClass(Path.Combine(courseFolder, "imsmanifest.xml"));
-			// The unpadded time of the control's own handlers; a number is added while the
-			// identifier is taken.
+			// The hour, minute and second, unpadded; a number is added while the identifier is
+			// taken.
 			string timestr = DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString();
 			string[] identifiers = new string[files.Length];
 			string[] titles = new string[files.Length];

@@ -42,8 +42,8 @@ namespace CourseWare.Tests
 
             string result = Path.Combine(output, "lesson.pdf");
             Assert.StartsWith("%PDF", File.ReadAllText(result));
-            // The intermediate PDF beside the source is gone.
-            Assert.False(File.Exists(Path.Combine(folder, "lesson.pdf")));
+            // The intermediate PDF beside the source is gone; a PDF source stays.
+            Assert.Equal(extension == "pdf", File.Exists(Path.Combine(folder, "lesson.pdf")));
 
             // A name with two dots keeps everything before the last one.
             Assert.Equal(1, new SwfTool().ToSwf(folder + "\\lesson.v2." + extension, output));
@@ -62,6 +62,7 @@ namespace CourseWare.Tests
         public void ToSwfReturnsMinusTwoWhenTheConverterWritesNothing()
         {
             Assert.Equal(-2, new SwfTool().ToSwf(folder + "\\missing.pdf", output));
+            Assert.Equal(-2, new SwfTool().ToSwf(folder + "\\lesson", output));
             Assert.Empty(Directory.GetFiles(output));
         }
 

@@ -166,6 +166,13 @@ namespace CourseWare.Tests
             view.ClickButtonArrived += (node, e) => asked = true;
             Menu("添加...").PerformClick();
             Assert.True(asked);
+
+            // Two folders added within one second get distinct identifiers.
+            tree.SelectedNode = f2;
+            MethodInfo addFolder = typeof(CoureseView).GetMethod("menuItemAddFolder_Click", BindingFlags.Instance | BindingFlags.NonPublic);
+            Ui.Answer(DialogResult.OK, () => addFolder.Invoke(view, new object[] { null, EventArgs.Empty }));
+            Ui.Answer(DialogResult.OK, () => addFolder.Invoke(view, new object[] { null, EventArgs.Empty }));
+            Assert.Equal(2, ItemsUnder("F2").Distinct().Count());
         }
 
         [Fact]

@@ -61,6 +61,8 @@ namespace CourseWare.Tests
             video.LoadVideo("  ");
             Assert.EndsWith("b.mp3", player.URL);
             Assert.Equal(1, Ui.Answer(DialogResult.OK, () => video.LoadVideo(Path.Combine(folder, "noextension"))));
+            video.Clear();
+            Assert.Equal("Stopped b.mp3", player.Text);
         }
 
         [Fact]
