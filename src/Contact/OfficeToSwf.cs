@@ -267,7 +267,6 @@ namespace CourseWare.Contact
                         true,//打印到文件
                         missing,
                         execlfile + ".prn");
-
             }
             finally
             {
