@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.IO;
 using Microsoft.Office.Core;
 using word = Microsoft.Office.Interop.Word;
@@ -20,7 +19,6 @@ namespace CourseWare.Contact
         /// Exception whose message is the full text of the original, so callers cannot catch it by
         /// its original type.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool WordConvert(string sourcePath, string targetPath, word.WdExportFormat exportFormat)
         {
             bool result = false;
@@ -97,7 +95,6 @@ namespace CourseWare.Contact
         /// Same contract as WordConvert, for a workbook. The Excel instance is created inside try,
         /// so if startup fails, finally still runs with a null application.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ExcelConvert(string sourcePath, string targetPath, Microsoft.Office.Interop.Excel.XlFixedFormatType targetType)
         {
             bool result = false;
@@ -150,7 +147,6 @@ namespace CourseWare.Contact
         /// <summary>
         /// Same contract as WordConvert, for a presentation written with SaveAs in targetFileType.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool PPTConvert(string sourcePath, string targetPath, Microsoft.Office.Interop.PowerPoint.PpSaveAsFileType targetFileType)
         {
             bool result = false;
@@ -201,7 +197,6 @@ namespace CourseWare.Contact
         }
 
         // 直接打印word
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void PrintWord(string wordfile)
         {
             var _wordApplicationClass = new Microsoft.Office.Interop.Word.ApplicationClass();
@@ -239,7 +234,6 @@ namespace CourseWare.Contact
         }
 
         // 直接打印excel文件
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void PrintExcel(string execlfile)
         {
             var _excelApplicationClass = new Microsoft.Office.Interop.Excel.ApplicationClass();
@@ -280,7 +274,6 @@ namespace CourseWare.Contact
         /// Runs the converter at flashPrinter on sourceFileName and blocks, with no timeout, until
         /// it exits. Returns true only if outPutFileName exists; the exit code is never read.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ProcessExec(string oldFilePath, string sourceFileName, string outPutFileName, string flashPrinter)
         {
             bool result = false;
@@ -316,7 +309,6 @@ namespace CourseWare.Contact
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool FileConversion(string sourcePath, string targetPath, string swfToolPath)
         {
             bool result = false;

@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using System.Runtime.CompilerServices;
 
 namespace CourseWare.Contact
 {
@@ -9,7 +8,6 @@ namespace CourseWare.Contact
     /// </summary>
     public class SwfTool
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetSwfToolPath()
         {
             // Reads the default value of HKCU\Software\PAVCE; a missing key or value yields "".
@@ -28,7 +26,6 @@ namespace CourseWare.Contact
         /// </summary>
         /// <param name="doc">Office文件路径（Word:doc，xdoc,Excel:xlsx,xls, Ppt:pptx, pps</param>
         /// <param name="path">要保存的Swf文件路径</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int ToSwf(string doc, string path)
         {
             // c is the name after the last backslash, so "C:\in\a.docx" gives "a.docx"; a path
