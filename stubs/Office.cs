@@ -128,13 +128,7 @@ namespace Microsoft.Office.Interop.Excel
         }
     }
 
-    public interface _Workbook
-    {
-        void PrintOut(object from, object to, object copies, object preview, object printer,
-            object printToFile, object collate, object printFileName);
-    }
-
-    public class Workbook : _Workbook
+    public class Workbook
     {
         private readonly string fileName;
         internal Workbook(string fileName) { this.fileName = fileName; }

@@ -31,8 +31,6 @@ namespace CourseWare.Contact
             try
             {
                 object paramFileName = sourcePath;
-                object paramTargetPath = targetPath;
-                word.WdExportFormat paramExportFormat = exportFormat;
                 bool paramOpenAfterExport = false;
                 word.WdExportOptimizeFor paramExportOptimizeFor = word.WdExportOptimizeFor.wdExportOptimizeForPrint;
                 word.WdExportRange paramExportRange = word.WdExportRange.wdExportAllDocument;
@@ -104,18 +102,17 @@ namespace CourseWare.Contact
             try
             {
                 excelApplication = new Microsoft.Office.Interop.Excel.ApplicationClass();
-                object paramTargetPath = targetPath;
                 
-                excelWorkBook = (Microsoft.Office.Interop.Excel.Workbook)(excelApplication.Workbooks.Open(
+                excelWorkBook = excelApplication.Workbooks.Open(
                                               sourcePath,
                                                oMissing, oMissing, oMissing, oMissing,
                                                oMissing, oMissing, oMissing, oMissing, oMissing,
                                               oMissing, oMissing, oMissing,
-                                              oMissing, oMissing));
+                                              oMissing, oMissing);
 
                 // Exports at standard quality, includes document properties and honours print
                 // areas.
-                excelWorkBook.ExportAsFixedFormat(targetType, paramTargetPath, Microsoft.Office.Interop.Excel.XlFixedFormatQuality.xlQualityStandard,
+                excelWorkBook.ExportAsFixedFormat(targetType, targetPath, Microsoft.Office.Interop.Excel.XlFixedFormatQuality.xlQualityStandard,
                                                 true, false, oMissing, oMissing, oMissing, oMissing);
                 if (File.Exists(targetPath))
                     result = true;
@@ -206,12 +203,11 @@ namespace CourseWare.Contact
             {
                 var _documents = _wordApplicationClass.Documents;
                 var _documentsType = _documents.GetType();
-                var _filePath = wordfile;//使用C#打开文档
                 // Word is driven late-bound through InvokeMember. The path is passed with
                 // ConfirmConversions and ReadOnly both true.
                 var _document = _documentsType.InvokeMember("OpenNoRepairDialog",
                     BindingFlags.InvokeMethod, null,
-                    _documents, new object[] { _filePath, true, true });
+                    _documents, new object[] { wordfile, true, true });//使用C#打开文档
                 var _documentType = _document.GetType();
                 // With Background false, PrintOut returns only when printing has finished, so the Quit
                 // below does not cut the job short. The output name is the source path plus ".prn", so
@@ -243,16 +239,15 @@ namespace CourseWare.Contact
             {
                 var _books = _excelApplicationClass.Workbooks;
                 var _booksType = _books.GetType();
-                var _filePath = execlfile;
                 var _book = (Microsoft.Office.Interop.Excel.Workbook)_booksType.InvokeMember("Open",
-                    BindingFlags.InvokeMethod, null, _books, new object[] { _filePath, true, true });
+                    BindingFlags.InvokeMethod, null, _books, new object[] { execlfile, true, true });
 
                 // In the PrintOut call below, the sixth argument is PrintToFile and the last is the
                 // file name. The job therefore goes to the source path plus ".prn" instead of a
                 // printer, so "b.xls" gives "b.xls.prn".
                 var missing = Type.Missing;
 
-                ((Microsoft.Office.Interop.Excel._Workbook)_book).PrintOut(
+                _book.PrintOut(
                         missing,
                         missing,
                         missing,
