@@ -311,26 +311,26 @@ namespace CourseWare.Contact
             // "C:\c\Lesson.pdf". A path without a '.' is taken whole as its format, which no case
             // below takes.
             string format = sourcePath.Remove(0, sourcePath.LastIndexOf('.') + 1).ToLower();// 文件格式
-            string swfFilePath = (sourcePath.LastIndexOf('.') < 0 ? sourcePath : sourcePath.Remove(sourcePath.LastIndexOf('.'))) + ".pdf";
+            string pdfFilePath = (sourcePath.LastIndexOf('.') < 0 ? sourcePath : sourcePath.Remove(sourcePath.LastIndexOf('.'))) + ".pdf";
             switch (format)
             {
                 case "doc":
                 case "docx":
-                    if (WordConvert(sourcePath, swfFilePath, word.WdExportFormat.wdExportFormatPDF))
-                       result = ProcessExec(sourcePath, swfFilePath, targetPath, swfToolPath);
+                    if (WordConvert(sourcePath, pdfFilePath, word.WdExportFormat.wdExportFormatPDF))
+                       result = ProcessExec(sourcePath, pdfFilePath, targetPath, swfToolPath);
                     break;
                 case "xls":
                 case "xlsx":
-                    if (ExcelConvert(sourcePath, swfFilePath, Microsoft.Office.Interop.Excel.XlFixedFormatType.xlTypePDF))
-                       result = ProcessExec(sourcePath, swfFilePath, targetPath, swfToolPath);
+                    if (ExcelConvert(sourcePath, pdfFilePath, Microsoft.Office.Interop.Excel.XlFixedFormatType.xlTypePDF))
+                       result = ProcessExec(sourcePath, pdfFilePath, targetPath, swfToolPath);
                     break;
                 case "ppt":
                 case "pptx":
-                    if (PPTConvert(sourcePath, swfFilePath, Microsoft.Office.Interop.PowerPoint.PpSaveAsFileType.ppSaveAsPDF))
-                       result = ProcessExec(sourcePath, swfFilePath, targetPath, swfToolPath);
+                    if (PPTConvert(sourcePath, pdfFilePath, Microsoft.Office.Interop.PowerPoint.PpSaveAsFileType.ppSaveAsPDF))
+                       result = ProcessExec(sourcePath, pdfFilePath, targetPath, swfToolPath);
                     break;
                 case "pdf":
-                    result = ProcessExec(sourcePath, swfFilePath, targetPath, swfToolPath);
+                    result = ProcessExec(sourcePath, pdfFilePath, targetPath, swfToolPath);
                     break;
                 // Unknown extensions do no work, delete nothing and return false.
                 default://不做处理
@@ -338,8 +338,8 @@ namespace CourseWare.Contact
             }
             // The intermediate PDF is deleted whether or not the converter succeeded. A PDF source
             // is its own intermediate and stays.
-            if (format != "pdf" && File.Exists(swfFilePath))
-                File.Delete(swfFilePath);
+            if (format != "pdf" && File.Exists(pdfFilePath))
+                File.Delete(pdfFilePath);
             return result;
         }
     }

@@ -28,9 +28,9 @@ namespace CourseWare.Contact
         /// <param name="path">要保存的Swf文件路径</param>
         public int ToSwf(string doc, string path)
         {
-            // c is the name after the last backslash, so "C:\in\a.docx" gives "a.docx"; a path
-            // without a backslash is taken whole.
-            string c = doc.Substring(doc.LastIndexOf("\\") + 1);
+            // fileName is the name after the last backslash, so "C:\in\a.docx" gives "a.docx"; a
+            // path without a backslash is taken whole.
+            string fileName = doc.Substring(doc.LastIndexOf("\\") + 1);
 
             string swftooldir = GetSwfToolPath();
             if (string.IsNullOrEmpty(swftooldir))
@@ -40,7 +40,7 @@ namespace CourseWare.Contact
             swftooldir += "\\FlexPaperPrinter.exe";
             // The name is cut at its last '.', so "a.b.docx" gives "a.b"; a name without a '.' is
             // taken whole.
-            string convertStr = string.Format("{0}\\{1}", path, (c.LastIndexOf('.') < 0 ? c : c.Remove(c.LastIndexOf('.'))) + ".pdf");//转换过来的新文件地址
+            string convertStr = string.Format("{0}\\{1}", path, (fileName.LastIndexOf('.') < 0 ? fileName : fileName.Remove(fileName.LastIndexOf('.'))) + ".pdf");//转换过来的新文件地址
 
             bool result = new OfficeToSwf().FileConversion(doc, convertStr, swftooldir);
             if (result)

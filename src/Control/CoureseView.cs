@@ -820,7 +820,7 @@ namespace CourseWare.Control
 					tn = tn.Parent;
 					num++;
 				}
-				TreeNode tnParent = treeView1.SelectedNode;
+				TreeNode tnSelected = treeView1.SelectedNode;
 				// The new name is stored trimmed in the item's title child. Depth is counted from
 				// the edited node itself, with the root as 1.
 				string xpath = GetNodeXPath(num,e.Node.Tag.ToString()) + "/title";
@@ -835,11 +835,11 @@ namespace CourseWare.Control
                     // Reattaches the suffix cut off in BeforeLabelEdit.
                     if (this.SelectedNodeType == 1 && timeStr != "")
                     {
-                        tnParent.Text = e.Label + "(" + timeStr;
+                        tnSelected.Text = e.Label + "(" + timeStr;
                     }
                     else
                     {
-                        tnParent.Text = e.Label;
+                        tnSelected.Text = e.Label;
                     }
 
                    
@@ -892,14 +892,14 @@ namespace CourseWare.Control
 				{
 					cwType = 1;
 				}
-				ImsmanifestXmlClass ctrl= new ImsmanifestXmlClass(xmlFile);
-				bool[] nodeRegulation = ctrl.GetNodeRegulation(this.SelectNodeXPath, cwType);
+				ImsmanifestXmlClass manifest = new ImsmanifestXmlClass(xmlFile);
+				bool[] nodeRegulation = manifest.GetNodeRegulation(this.SelectNodeXPath, cwType);
 				SetCourseWareReguration settingReguration = new SetCourseWareReguration(treeView1.SelectedNode.Text,nodeRegulation[0],nodeRegulation[1],cwType);
 				if (settingReguration.ShowDialog() == DialogResult.OK)
 				{
 					nodeRegulation[0] = settingReguration.IsVisible;
 					nodeRegulation[1] = settingReguration.ForwardOnly;
-					ctrl.ChangeNodeRegulation(this.SelectNodeXPath,cwType,nodeRegulation);
+					manifest.ChangeNodeRegulation(this.SelectNodeXPath,cwType,nodeRegulation);
 				}
 			}
 		}
@@ -957,8 +957,8 @@ namespace CourseWare.Control
 				// same encoding. Every occurrence of the marker is removed, and WriteLine adds a
 				// line break at the end of the rewritten file. An empty file is left alone. Errors
 				// are shown in a message box and not rethrown.
-				Encoding utf8 = Encoding.Default;
-				using (StreamReader sr = new StreamReader(filePath, utf8))
+				Encoding encoding = Encoding.Default;
+				using (StreamReader sr = new StreamReader(filePath, encoding))
 				{
 					text = sr.ReadToEnd();
 					sr.Close();
@@ -975,7 +975,7 @@ namespace CourseWare.Control
 						return;
 					}
 					text = text.Replace(baojiaStr, "");
-					using (StreamWriter sw = new StreamWriter(filePath, false, utf8))
+					using (StreamWriter sw = new StreamWriter(filePath, false, encoding))
 					{
 						sw.WriteLine(text);
 						sw.Close();
