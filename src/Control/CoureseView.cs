@@ -347,8 +347,6 @@ namespace CourseWare.Control
 				if (((NodeOver != NodeMoving) || (NodeOver.Parent != null && NodeOver.Index == NodeOver.Parent.Nodes.Count - 1)))
 				{
 					int OffsetY = treeView1.PointToClient(Cursor.Position).Y - NodeOver.Bounds.Top;
-					int NodeOverImageWidth = treeView1.ImageList.Images[NodeOver.ImageIndex].Size.Width+6;
-					Graphics g = treeView1.CreateGraphics();
 					// ImageIndex 2 marks a leaf. A leaf splits at half height: the upper half
 					// drops above it and the lower half drops below it.
 					if (NodeOver.ImageIndex == 2)

@@ -273,10 +273,8 @@ namespace CourseWare.Control
             {
                 if (currentType == VIDEO_TYPE.WMVVIDEOTYPE)
                 {
-                    double fileLength = axWindowsMediaPlayer1.currentMedia.duration;
                     // The cast truncates toward zero, so a duration of 95.8 seconds gives 95.
-                    int iFileLength = (int)fileLength;
-                    return iFileLength;
+                    return (int)axWindowsMediaPlayer1.currentMedia.duration;
                 }
                 return 0;
             }
