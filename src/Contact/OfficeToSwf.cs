@@ -212,7 +212,7 @@ namespace CourseWare.Contact
                 // With Background false, PrintOut returns only when printing has finished, so the Quit
                 // below does not cut the job short. The output name is the source path plus ".prn", so
                 // "a.docx" gives "a.docx.prn".
-                var _printOut1Params = new object[]
+                var _printOutParams = new object[]
             {
                 false,
                 false,
@@ -220,7 +220,7 @@ namespace CourseWare.Contact
                 wordfile + ".prn"
             };
                 _documentType.InvokeMember("printOut",
-                   BindingFlags.InvokeMethod, null, _document, _printOut1Params);
+                   BindingFlags.InvokeMethod, null, _document, _printOutParams);
             }
             finally
             {

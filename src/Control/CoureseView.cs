@@ -775,15 +775,15 @@ namespace CourseWare.Control
 
         private void AddFileArrivedEvent(object itemIdentifiers, object titles)
         {
-            string[] itemIdentifiers1 = (string[])itemIdentifiers;
-            string[] titles1 = (string[])titles;
+            string[] identifierArray = (string[])itemIdentifiers;
+            string[] titleArray = (string[])titles;
             // identifiers and titles are parallel arrays, and the titles length drives the loop.
             // New leaves go under whatever node is selected when the event arrives.
-            for (int i = 0; i < titles1.Length; i++)
+            for (int i = 0; i < titleArray.Length; i++)
             {
                 TreeNode tn = new TreeNode();
-                tn.Tag = itemIdentifiers1[i];
-                tn.Text = titles1[i];
+                tn.Tag = identifierArray[i];
+                tn.Text = titleArray[i];
                 tn.ImageIndex = 2;
                 tn.SelectedImageIndex = 2;
                 treeView1.SelectedNode.Nodes.Add(tn);
