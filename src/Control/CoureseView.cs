@@ -187,14 +187,14 @@ namespace CourseWare.Control
 		private void treeView1_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)
 		{
       
-			int num = GetNodeNum();
+			int nodeNum = GetNodeNum();
 			#region 单击节点事件
             
 			// Tag holds the manifest identifier and must be set on every node. The host receives
 			// the depth and the identifier.
 			string eventData = treeView1.SelectedNode.Tag.ToString();
 			if (ClickNodeArrived != null)
-				ClickNodeArrived(num,eventData );
+				ClickNodeArrived(nodeNum,eventData );
 			#endregion
 		}
 		//更改选定节点的显示
@@ -738,14 +738,14 @@ namespace CourseWare.Control
                 // Same time as for folders, so 2026-12-14 9:05:07.250 gives "SCO20261214090507250".
                 timestr = DateTime.Now.ToString("yyyyMMddHHmmssfff");
 				nodeTag = "SCO" +timestr;
-				string text = addLeafItem.Title;
+				string title = addLeafItem.Title;
 				string param = addLeafItem.Param;
 				string resourceref = addLeafItem.ResourceRef;
 				ImsmanifestXmlClass manifest = new ImsmanifestXmlClass(xmlFile);
-				if(manifest.AddLeafItemNode(SelectNodeXPath,nodeTag,text,param,resourceref))
+				if(manifest.AddLeafItemNode(SelectNodeXPath,nodeTag,title,param,resourceref))
 				{
 					TreeNode tnleaf = new TreeNode();
-					tnleaf.Text = text;
+					tnleaf.Text = title;
 					tnleaf.Tag = nodeTag;
 					tnleaf.ImageIndex = 2;
 					tnleaf.SelectedImageIndex = 2;
@@ -811,17 +811,17 @@ namespace CourseWare.Control
 				}
 				else
 				{
-				int num = 0;
+				int nodeNum = 0;
 				TreeNode tn = e.Node;
 				while(tn != null)
 				{
 					tn = tn.Parent;
-					num++;
+					nodeNum++;
 				}
 				TreeNode tnSelected = treeView1.SelectedNode;
 				// The new name is stored trimmed in the item's title child. Depth is counted from
 				// the edited node itself, with the root as 1.
-				string xpath = GetNodeXPath(num,e.Node.Tag.ToString()) + "/title";
+				string xpath = GetNodeXPath(nodeNum,e.Node.Tag.ToString()) + "/title";
 				ImsmanifestXmlClass manifest = new ImsmanifestXmlClass(xmlFile);
 				if (!manifest.ChangeNodeInnerText(xpath, e.Label.Trim()))
                 {
